@@ -1,0 +1,130 @@
+using System;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Mvc;
+using Newtonsoft.Json;
+using Services.Common;
+using Services.Logger;
+using Services.MQTT;
+using Services.Repositories;
+
+namespace ProyectoFinalAPI.Controllers
+{
+    [ApiController]
+    [Route("[controller]")]
+    [Authorize]
+    public class UserSectionController : Controller
+    {
+        private readonly UserSectionRepo _db;
+        private readonly MyMqttTopic _topic;
+
+        public UserSectionController(UserSectionRepo db, MyMqttTopic topic)
+        {
+            _db = db;
+            _topic = topic;
+        }
+
+        [AllowAnonymous]
+        [HttpGet]
+        public async Task<IActionResult> Get()
+        {
+            try
+            {
+                var x = await _db.getAll();
+                return Ok(x);
+            }
+            catch (Exception e)
+            {
+                new Log().Error(e);
+                return BadRequest(e.Message);
+            }
+        }
+
+        [AllowAnonymous]
+        [HttpGet("~/GetAllUserSections")]
+        public async Task<IActionResult> GetAllUserSections()
+        {
+            try
+            {
+                var x = await _db.getAllUserSections();
+                return Ok(x);
+            }
+            catch (Exception e)
+            {
+                new Log().Error(e);
+                return BadRequest(e.Message);
+            }
+        }
+
+        [AllowAnonymous]
+        [HttpGet("{id}")]
+        public async Task<IActionResult> Get(int id)
+        {
+            try
+            {
+                var x = await _db.getByID(id);
+                return Ok(x);
+            }
+            catch (Exception e)
+            {
+                new Log().Error(e);
+                return BadRequest(e.Message);
+            }
+        }
+
+        [HttpPost]
+        public async Task<IActionResult> Post([FromBody] Models.Models.UserSection sectionDetail)
+        {
+            try
+            {
+                var res = await _db.create(sectionDetail);
+                DictionaryOwn dictionaryOwn = await _topic.getTopicBySectionId(sectionDetail.SectionId, "POST", sectionDetail);
+                MyMqttServer x = new MyMqttServer();
+                await x.Run(dictionaryOwn.Key, JsonConvert.SerializeObject(dictionaryOwn.Value), 1883, "test.mosquitto.org");
+                return Ok(res);
+            }
+            catch (Exception e)
+            {
+                new Log().Error(e);
+                return BadRequest(e.Message);
+            }
+        }
+
+        [HttpPut]
+        public async Task<IActionResult> Put([FromBody] Models.Models.UserSection sectionDetail)
+        {
+            try
+            {
+                var res = await _db.update(sectionDetail);
+                DictionaryOwn dictionaryOwn = await _topic.getTopicBySectionId(sectionDetail.SectionId, "PUT", sectionDetail);
+                MyMqttServer x = new MyMqttServer();
+                await x.Run(dictionaryOwn.Key, JsonConvert.SerializeObject(dictionaryOwn.Value), 1883, "test.mosquitto.org");
+                return Ok(res);
+            }
+            catch (Exception e)
+            {
+                new Log().Error(e);
+                return BadRequest(e.Message);
+            }
+        }
+
+        [HttpDelete("{id}")]
+        public async Task<IActionResult> Delete([FromRoute] int id)
+        {
+            try
+            {
+                var res = await _db.delete(id);
+                DictionaryOwn dictionaryOwn = await _topic.getDeleteTopicById(id);
+                MyMqttServer x = new MyMqttServer();
+                
+                await x.Run(dictionaryOwn.Key, JsonConvert.SerializeObject(dictionaryOwn.Value), 1883, "test.mosquitto.org");
+                return Ok(res);
+            }
+            catch (Exception e)
+            {
+                new Log().Error(e);
+                return BadRequest(e.Message);
+            }
+        }
+    }
+}
