@@ -1,6 +1,5 @@
 using ProyectoFinalAPI.Models.ViewModels;
 using ProyectoFinalAPI.Services.Interfaces;
-using Models.ViewModels;
 using System;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;

@@ -1,9 +1,9 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
-using Models.Models;
+using ProyectoFinalAPI.Models.Models;
 using Newtonsoft.Json;
-using Services.Logger;
-using Services.MQTT;
+using Log = ProyectoFinalAPI.Services.Logger.Log;
+using ProyectoFinalAPI.Services.MQTT;
 using System;
 using System.Threading.Tasks;
 

@@ -1,10 +1,10 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
-using Models.Models;
+using ProyectoFinalAPI.Models.Models;
 using Newtonsoft.Json;
-using Services.Logger;
-using Services.MQTT;
+using Log = ProyectoFinalAPI.Services.Logger.Log;
+using ProyectoFinalAPI.Services.MQTT;
 using System;
 using System.Threading.Tasks;
 

@@ -1,7 +1,7 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
-using Models.Models;
-using Services.Logger;
+using ProyectoFinalAPI.Models.Models;
+using Log = ProyectoFinalAPI.Services.Logger.Log;
 using System;
 using System.Threading.Tasks;
 

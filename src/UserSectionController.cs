@@ -3,10 +3,10 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Newtonsoft.Json;
-using Services.Common;
-using Services.Logger;
-using Services.MQTT;
-using Services.Repositories;
+using ProyectoFinalAPI.Services.Common;
+using ProyectoFinalAPI.Services.Logger;
+using ProyectoFinalAPI.Services.MQTT;
+using ProyectoFinalAPI.Services.Repositories;
 
 namespace ProyectoFinalAPI.Controllers
 {
