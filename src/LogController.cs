@@ -22,7 +22,6 @@ namespace ProyectoFinalAPI.Controllers
             _db = db;
         }
 
-        [AllowAnonymous]
         [HttpGet]
         public async Task<IActionResult> Get()
         {
@@ -39,7 +38,6 @@ namespace ProyectoFinalAPI.Controllers
             }
         }
 
-        [AllowAnonymous]
         [HttpGet("{id}")]
         public async Task<IActionResult> Get(int id)
         {

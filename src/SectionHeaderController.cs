@@ -95,7 +95,6 @@ namespace ProyectoFinalAPI.Controllers
             }
         }
 
-        [AllowAnonymous]
         [HttpGet("~/GetStudentsBySectionId/{sectionId}")]
         public async Task<IActionResult> GetStudentsBySectionId(int sectionId)
         {

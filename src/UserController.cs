@@ -23,7 +23,6 @@ namespace ProyectoFinalAPI.Controllers
             _topic = topic;
         }
 
-        [AllowAnonymous]
         [HttpGet]
         public async Task<IActionResult> Get()
         {
@@ -39,7 +38,6 @@ namespace ProyectoFinalAPI.Controllers
             }
         }
 
-        [AllowAnonymous]
         [HttpGet("{id}")]
         public async Task<IActionResult> Get(int id)
         {

@@ -40,7 +40,6 @@ namespace ProyectoFinalAPI.Controllers
             }
         }
 
-        [AllowAnonymous]
         [HttpGet("~/GetAllUserSections")]
         public async Task<IActionResult> GetAllUserSections()
         {

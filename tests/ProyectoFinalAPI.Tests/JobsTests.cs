@@ -54,6 +54,10 @@ namespace ProyectoFinalAPI.Tests
             Assert.Equal("Invalid username or password",
                 await _api.Call(Post, "/Login", new { username = "ana", password = "wrong" }, HttpStatusCode.BadRequest, client));
             await _api.Call(Post, "/Institution", new { name = "School" }, HttpStatusCode.Unauthorized, client);
+            foreach (var url in new[] { "/User", "/User/1", "/Log", "/Log/1", "/GetStudentsBySectionId/1", "/GetAllUserSections" })
+            {
+                await _api.Call(Get, url, expected: HttpStatusCode.Unauthorized, client: client);
+            }
 
             var token = await _api.Call(Post, "/Login", new { username = "ana", password = "secret" }, client: client);
             client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
@@ -224,11 +228,14 @@ namespace ProyectoFinalAPI.Tests
             Assert.Equal("Subject 424242 not found", await _api.Call(Get, "/Subject/424242", expected: HttpStatusCode.BadRequest));
             Assert.Contains("Subject 424242 not found", File.ReadAllText("log.txt"));
 
+            // A broker that cannot be reached is logged; the saved topic is still answered 200, so a retry makes no duplicate.
             await Create("/Institution", new { name = "School" });
             Environment.SetEnvironmentVariable("MQTT_HOST", "127.0.0.2");
             try
             {
-                await _api.Call(Post, "/Role", new { name = "Unsent" }, HttpStatusCode.BadRequest);
+                var id = await Create("/Topic", new { name = "Unsent" });
+                Assert.Equal("Unsent", (string)(await Json(Get, $"/Topic/{id}"))["name"]);
+                Assert.Contains("127.0.0.2", File.ReadAllText("log.txt"));
             }
             finally
             {
