@@ -65,7 +65,7 @@ namespace ProyectoFinalAPI.Controllers
                 var  mqtt=new MyMqttServer();
                 foreach(var  topicForEntity in topics)
                 {
-                  await mqtt.Run(topicForEntity.Key,JsonConvert.SerializeObject((topicForEntity.Value)),1883,"test.mosquitto.org");
+                  await mqtt.Run(topicForEntity.Key,JsonConvert.SerializeObject(topicForEntity.Value),1883,"test.mosquitto.org");
                 }
                 return Ok(result);
             }
@@ -86,7 +86,7 @@ namespace ProyectoFinalAPI.Controllers
                 var  mqtt=new MyMqttServer();
                 foreach(var  topicForEntity in topics)
                 {
-                  await mqtt.Run(topicForEntity.Key,JsonConvert.SerializeObject((topicForEntity.Value)),1883,"test.mosquitto.org");
+                  await mqtt.Run(topicForEntity.Key,JsonConvert.SerializeObject(topicForEntity.Value),1883,"test.mosquitto.org");
                 }
                 return Ok(result);
             }
@@ -107,7 +107,7 @@ namespace ProyectoFinalAPI.Controllers
                 var  mqtt=new MyMqttServer();
                 foreach(var  topicForEntity in topics)
                 {
-                  await mqtt.Run(topicForEntity.Key,JsonConvert.SerializeObject((topicForEntity.Value)),1883,"test.mosquitto.org");
+                  await mqtt.Run(topicForEntity.Key,JsonConvert.SerializeObject(topicForEntity.Value),1883,"test.mosquitto.org");
                 }
                 return Ok(result);
             }

@@ -109,7 +109,7 @@ namespace ProyectoFinalAPI.Controllers
                 var  mqtt=new MyMqttServer();
                 foreach(var  topicForEntity in topics)
                 {
-                  await mqtt.Run(topicForEntity.Key,JsonConvert.SerializeObject((topicForEntity.Value)),1883,"test.mosquitto.org");
+                  await mqtt.Run(topicForEntity.Key,JsonConvert.SerializeObject(topicForEntity.Value),1883,"test.mosquitto.org");
                 }
                 return Ok(result);
             }
@@ -130,7 +130,7 @@ namespace ProyectoFinalAPI.Controllers
                 var  mqtt=new MyMqttServer();
                 foreach(var  topicForEntity in topics)
                 {
-                  await mqtt.Run(topicForEntity.Key,JsonConvert.SerializeObject((topicForEntity.Value)),1883,"test.mosquitto.org");
+                  await mqtt.Run(topicForEntity.Key,JsonConvert.SerializeObject(topicForEntity.Value),1883,"test.mosquitto.org");
                 }
                 return Ok(result);
             }
@@ -151,7 +151,7 @@ namespace ProyectoFinalAPI.Controllers
                 var  mqtt=new MyMqttServer();
                 foreach(var  topicForEntity in topics)
                 {
-                  await mqtt.Run(topicForEntity.Key,JsonConvert.SerializeObject((topicForEntity.Value)),1883,"test.mosquitto.org");
+                  await mqtt.Run(topicForEntity.Key,JsonConvert.SerializeObject(topicForEntity.Value),1883,"test.mosquitto.org");
                 }
                 return Ok(result);
             }
