@@ -30,8 +30,8 @@ namespace ProyectoFinalAPI.Controllers
         {
             try
             {
-                var x = await _db.getAll();
-                return Ok(x);
+                var res = await _db.getAll();
+                return Ok(res);
             }
             catch (Exception e)
             {
@@ -45,8 +45,8 @@ namespace ProyectoFinalAPI.Controllers
         {
             try
             {
-                var x = await _db.getAllUserSections();
-                return Ok(x);
+                var res = await _db.getAllUserSections();
+                return Ok(res);
             }
             catch (Exception e)
             {
@@ -61,8 +61,8 @@ namespace ProyectoFinalAPI.Controllers
         {
             try
             {
-                var x = await _db.getByID(id);
-                return Ok(x);
+                var res = await _db.getByID(id);
+                return Ok(res);
             }
             catch (Exception e)
             {
@@ -78,8 +78,8 @@ namespace ProyectoFinalAPI.Controllers
             {
                 var res = await _db.create(sectionDetail);
                 DictionaryOwn dictionaryOwn = await _topic.getTopicBySectionId(sectionDetail.SectionId, "POST", sectionDetail);
-                MyMqttServer x = new MyMqttServer();
-                await x.Run(dictionaryOwn.Key, JsonConvert.SerializeObject(dictionaryOwn.Value), 1883, "test.mosquitto.org");
+                MyMqttServer mqttServer = new MyMqttServer();
+                await mqttServer.Run(dictionaryOwn.Key, JsonConvert.SerializeObject(dictionaryOwn.Value), 1883, "test.mosquitto.org");
                 return Ok(res);
             }
             catch (Exception e)
@@ -96,8 +96,8 @@ namespace ProyectoFinalAPI.Controllers
             {
                 var res = await _db.update(sectionDetail);
                 DictionaryOwn dictionaryOwn = await _topic.getTopicBySectionId(sectionDetail.SectionId, "PUT", sectionDetail);
-                MyMqttServer x = new MyMqttServer();
-                await x.Run(dictionaryOwn.Key, JsonConvert.SerializeObject(dictionaryOwn.Value), 1883, "test.mosquitto.org");
+                MyMqttServer mqttServer = new MyMqttServer();
+                await mqttServer.Run(dictionaryOwn.Key, JsonConvert.SerializeObject(dictionaryOwn.Value), 1883, "test.mosquitto.org");
                 return Ok(res);
             }
             catch (Exception e)
@@ -114,9 +114,9 @@ namespace ProyectoFinalAPI.Controllers
             {
                 var res = await _db.delete(id);
                 DictionaryOwn dictionaryOwn = await _topic.getDeleteTopicById(id);
-                MyMqttServer x = new MyMqttServer();
+                MyMqttServer mqttServer = new MyMqttServer();
                 
-                await x.Run(dictionaryOwn.Key, JsonConvert.SerializeObject(dictionaryOwn.Value), 1883, "test.mosquitto.org");
+                await mqttServer.Run(dictionaryOwn.Key, JsonConvert.SerializeObject(dictionaryOwn.Value), 1883, "test.mosquitto.org");
                 return Ok(res);
             }
             catch (Exception e)
