@@ -68,11 +68,11 @@ namespace ProyectoFinalAPI.Controllers
             {
                 var res = await _db.create(role);
 
-                var state = await _topic.createTopicForEntity(role, "POST");
+                var topics = await _topic.createTopicForEntity(role, "POST");
 
 
                 MyMqttServer mqttServer = new MyMqttServer();
-                foreach (var topic in state)
+                foreach (var topic in topics)
                 {
                     await mqttServer.Run(topic.Key, JsonConvert.SerializeObject(topic.Value), 1883, "test.mosquitto.org");
                 }
@@ -93,10 +93,10 @@ namespace ProyectoFinalAPI.Controllers
             {
                 var res = await _db.update(role);
 
-                var state = await _topic.createTopicForEntity(role, "PUT");
+                var topics = await _topic.createTopicForEntity(role, "PUT");
 
                 MyMqttServer mqttServer = new MyMqttServer();
-                foreach (var topic in state)
+                foreach (var topic in topics)
                 {
                     await mqttServer.Run(topic.Key, JsonConvert.SerializeObject(topic.Value), 1883, "test.mosquitto.org");
                 }
@@ -117,10 +117,10 @@ namespace ProyectoFinalAPI.Controllers
             {
                 var res = await _db.delete(id);
 
-                var state = await _topic.createDeleteTopicForEntity<ProyectoFinalAPI.Models.Models.Role>(id, "DELETE");
+                var topics = await _topic.createDeleteTopicForEntity<ProyectoFinalAPI.Models.Models.Role>(id, "DELETE");
 
                 MyMqttServer mqttServer = new MyMqttServer();
-                foreach (var topic in state)
+                foreach (var topic in topics)
                 {
                     await mqttServer.Run(topic.Key, JsonConvert.SerializeObject(topic.Value), 1883, "test.mosquitto.org");
                 }
